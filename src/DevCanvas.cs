@@ -66,7 +66,7 @@ public class DevCanvas : MonoBehaviour
 
     public void OnClearBtnDown()
     {
-        GameScene.view.StartCoroutine ("Success");
+        GameScene.model.StartCoroutine ("Success");
     }
 
 }

@@ -495,9 +495,8 @@ public class GameModel : MonoBehaviour
         GameStatus.canRevive = true;
         if (isClearStage)
         {
-            // The last entry of stageParam is never played; after the second to last, play wraps
-            // back to stage 0.
-            if (nowStageOrder < OGTuner.stageParam.Count - 2)
+            // After the last entry of stageParam, play wraps back to stage 0.
+            if (nowStageOrder < OGTuner.stageParam.Count - 1)
             {
                 nowStageOrder++;
             }
@@ -557,9 +556,6 @@ public class GameModel : MonoBehaviour
                 yield return WaitFor.EndOfFrame;
             }
         }
-        // Knife count and shot time are read before the clamps below, so a stage whose knifeLeft
-        // exceeds its space starts with the unclamped count on the first visit.
-        GameStatus.nowKnifeLeft = OGTuner.stageParam[nowStageOrder].knifeLeft;
         view.playerKnife.SetActive(true);
         targetGroup.self.SetActive(true);
         view.playerKnifeStaticShadow.SetActive(true);
@@ -587,6 +583,7 @@ public class GameModel : MonoBehaviour
                 OGTuner.stageParam[nowStageOrder].knifeLeft = OGTuner.stageParam[nowStageOrder].space;
             }
         }
+        GameStatus.nowKnifeLeft = OGTuner.stageParam[nowStageOrder].knifeLeft;
         // The target size is kept within 0.5 to 2.0 so the slot count stays between 9 and 36.
         if (OGTuner.stageParam[nowStageOrder].targetSize > 2f)
         {
@@ -1919,7 +1916,7 @@ public class GameModel : MonoBehaviour
         yield return WaitFor.s0_2;
 
         Singleton<GameMgr>.Instance.Audios.PlaySfx(Singleton<GameMgr>.Instance.Audios.Fail);
-        Singleton<OGAnimation>.Instance.Shake(targetGroup.self, 0.1f, 0.5f, false);
+        Shake(targetGroup.self, 0.1f, 0.5f, false);
         if (!GameStatus.isTimeUp)
         {
             view.timerText.gameObject.SetActive(false);

@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using TechMgr.Datastore;
+using TechMgr;
 
 /// <summary>
 /// Entry point of the main screen. It links the game and store views, models and controllers
@@ -28,6 +28,8 @@ public class GameScene : BaseScene {
 	public static StoreModel storeModel;
 
 	public static StoreController storeCtrl;
+
+	static GameDb GameDb { get { return Datastore.GameDb; } }
 
 
 	/// <summary>

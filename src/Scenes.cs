@@ -112,12 +112,13 @@ public class Scenes : MonoBehaviour
     }
 
     /// <summary>
-    /// Despite its name, this destroys every BaseScene, including the game scene.
+    /// Destroys every BaseScene except the game scene.
     /// </summary>
     private void DisableAllScenesExceptGameScene()
     {
         foreach (BaseScene scene in FindObjectsOfType<BaseScene>())
         {
+            if (scene is GameScene) continue;
             scene.SetViewActive(false);
             Destroy(scene.gameObject);
         }
