@@ -11,7 +11,7 @@ public class MainGame : MonoBehaviour
     /// Degrees a second; a negative value turns clockwise.
     /// </summary>
     public static float nowRotateSpeed;
-    private const float shotSpeed = 30f;
+    private const float shotSpeed = 40f;
     private int timeLeft;
     private bool isFast;
     private GameView view { get { return GameScene.view; } }
@@ -68,8 +68,10 @@ public class MainGame : MonoBehaviour
     }
 
     /// <summary>
-    /// The thrown knife is a copy of the player's knife flying straight up; Target sticks it, Knife
-    /// judges what it touches. The hand is empty until nowShotTime has passed.
+    /// The thrown knife is a copy of the player's knife flying straight up under tempGroup (a fail's
+    /// ClearTmp removes one still flying); Target sticks it, Knife judges what it touches. The next
+    /// knife comes to hand after nowShotTime; after the last one canShot is free at once, so a
+    /// revive's knife can be thrown.
     /// </summary>
     private IEnumerator Shot()
     {
@@ -81,9 +83,9 @@ public class MainGame : MonoBehaviour
         view.leftCountText.text = GameStatus.nowKnifeLeft.ToString();
         view.playerKnife.SetActive(false);
         view.playerKnifeStaticShadow.SetActive(false);
-        yield return new WaitForSeconds(GameStatus.nowShotTime);
-        if (GameStatus.nowKnifeLeft > 0 && !GameStatus.isFail)
+        if (GameStatus.nowKnifeLeft > 0)
         {
+            yield return new WaitForSeconds(GameStatus.nowShotTime);
             view.playerKnife.SetActive(true);
             view.playerKnifeStaticShadow.SetActive(true);
         }

@@ -13,7 +13,7 @@ using Object = UnityEngine.Object;
 /// game's scripts (an object named after the field, with the field's component); the tables and the
 /// per-prefab methods below state only what the scripts need beyond that.
 /// </summary>
-public static class Assets
+public static class ProjectAssets
 {
 	// Layers: 0 the fruit, 9 a knife in hand or flying, 11 a coin, 12 a flying knife's CloseColider (touches nothing).
 	// Target moves a stuck knife to 10 and its CloseColider to 8.
@@ -38,7 +38,7 @@ public static class Assets
 		["StoreView.reminder"] = "Reminder Group", ["StoreView.newItemAnime"] = "New Item Anime",
 		["GameView.coinTextGroup"] = "Coin Group", ["KnifeSet.shadow"] = "Knife Shadow" };
 	// Serialized fields the scripts fill while running.
-	static readonly HashSet<string> Skip = new HashSet<string> { "GameModel.touchPlayer", "GameModel.lastUsedKnife", "GameModel.newKnife",
+	static readonly HashSet<string> Skip = new HashSet<string> { "GameModel.lastUsedKnife",
 		"StoreModel.selectedItem", "StoreView.reminderItem" };
 	// A group's own object.
 	static readonly string[] Holders = { "self", "panel", "groupObj", "objGroup" };
@@ -46,22 +46,19 @@ public static class Assets
 	static readonly string[] Hidden = ("blackBg obj0 obj1 successEffectGroup introGroup revivePanel shareGroup tipGroupTrans videoCoinPanel " +
 		"wormDialogPanel creditsPanel attemptGroup secondChanceObj menuBtnDialog cancelPanel menuBtnCloseImg leftImg1 rightImg1 bgmImg1 sfxImg1 " +
 		"tutorialGroup handGroup playerGroup_HandShadow warningTextObj consoleText Sets reverseGroup speedGroup timerObj gameOverObj knifeObj " +
-		"staticKnifeObj knifeEffectObj fastLine arrowAW worm_Face1 noBtnObj tapHint handShadow screenFlashObj wormFreeCoinBtn").Split(' ');
+		"staticKnifeObj knifeEffectObj fastLine screenFlashObj wormFreeCoinBtn").Split(' ');
 
 	static GameObject root; // the asset being built
 
-	static Assets()
+	static ProjectAssets()
 	{
 		Add(Comps, typeof(Image), "ClockGroup.speedObj ClockGroup.speedObj2 ClockGroup.rotateObj GameView.menuBtnDialog GameView.attemptCountPanelRT " +
 			"GameView.wallDefaultObj IntroGroup.clockReverse IntroGroup.clockSpeed SuccessEffectGroup.obj0 SuccessEffectGroup.obj1 TutorialGroup.shadowObj " +
-			"TutorialGroup.handObj TutorialGroup.effectObj GameView.effectIn RevivePanel.fruit VideoCoinPanel.coinList WormDialogPanel.heart GameView.coinImgObj " +
-			"GameView.menuBtn ShareGroup.shareBtnObj Reminder.shadowRT StoreView.noticeObj StoreView.noticeShadowObj StoreView.dialogBox StoreView.enterBtn " +
-			"StoreView.wormFreeCoinBtn StoreView.BuyBtnGroupObj StoreView.SelectBtnGroupObj HomeScene.tapPanel HomeScene.title1 " +
-			"HomeScene.title2 HomeScene.melon HomeScene.melonChildTransform HomeScene.handShadow HomeScene.hand Scenes.screenFlashObj " +
-			"RevivePanel.yesBtnObj RevivePanel.noBtnObj WormDialogPanel.yesBtn WormDialogPanel.noBtn IntroGroup.okButton");
+			"TutorialGroup.handObj TutorialGroup.effectObj RevivePanel.fruit VideoCoinPanel.coinList WormDialogPanel.heart Reminder.shadowRT " +
+			"StoreView.dialogBox HomeScene.tapPanel HomeScene.title1 HomeScene.title2 HomeScene.melon HomeScene.melonChildTransform Scenes.screenFlashObj");
 		Add(Comps, typeof(Text), "ClockGroup.fastTextObj ClockGroup.leftTextObj ClockGroup.rightTextObj GameView.stageTextObj GameView.warningTextObj " +
 			"GameView.stageNumber GameView.leftCount GameView.attemptCountNumber GameView.secondChanceObj GameView.menuBtnDialogText GameView.closeObj " +
-			"IntroGroup.titleObj VideoCoinPanel.textObj GameView.tipTapContinueRT StoreView.dialogText Menu.stageNumberObj HomeScene.tapHint");
+			"IntroGroup.titleObj VideoCoinPanel.textObj GameView.tipTapContinueRT StoreView.dialogText HomeScene.tapHint");
 		Add(Comps, typeof(SpriteRenderer), "GameView.targetDefaultObj GameView.shadowDefaultObj KnifeSet.shadow ShareGroup.coinList");
 		Add(Comps, typeof(GridLayoutGroup), "StoreView.fruitPanel StoreView.knifePanel StoreView.wallPanel");
 		Comps["TargetGroup.target"] = new[] { typeof(Target), typeof(CircleCollider2D) };
@@ -135,37 +132,34 @@ public static class Assets
 
 	static bool Serialized(Type t)
 	{
-		return t.IsValueType || t == typeof(string) || typeof(Object).IsAssignableFrom(t) || t.IsSerializable && !(t.Namespace ?? "").StartsWith("System");
+		return t.IsValueType || t == typeof(string) || typeof(Object).IsAssignableFrom(t) || t.IsDefined(typeof(SerializableAttribute), false) && !(t.Namespace ?? "").StartsWith("System");
 	}
 
-	static void Fill(object o, Transform at, bool nested)
+	static void Fill(object o, Transform at, bool nested, string prefix = null)
 	{
 		string type = o.GetType().Name;
 		foreach (FieldInfo f in o.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 		{
 			string key = type + "." + f.Name;
-			if (!(f.IsPublic || f.IsDefined(typeof(SerializeField))) || f.IsNotSerialized)
+			if (!(f.IsPublic || f.IsDefined(typeof(SerializeField))) || f.IsDefined(typeof(NonSerializedAttribute)))
 				continue;
 			Type t = f.FieldType;
 			Type e = t.IsArray ? t.GetElementType() : t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>) ? t.GetGenericArguments()[0] : null;
+			if (e != null && !Serialized(e))
+				continue; // a list Unity does not keep
 			// Fields the scripts fill themselves keep their value; a serialized list is never null.
-			if (f.IsDefined(typeof(HideInInspector)) || Skip.Contains(key))
+			bool runtime = f.IsDefined(typeof(HideInInspector)) || Skip.Contains(key);
+			if (e == null)
 			{
-				if (e != null && Serialized(e) && f.GetValue(o) == null)
-					f.SetValue(o, t.IsArray ? Array.CreateInstance(e, 0) : Activator.CreateInstance(t));
-			}
-			else if (e == null)
-			{
-				object v = Make(t, f.Name, key, key, at, nested);
+				object v = runtime ? null : Make(t, f.Name, key, key, at, nested, prefix);
 				if (v != null) f.SetValue(o, v);
 			}
-			else if (!Serialized(e)) { }
-			else if (Sizes.TryGetValue(key, out int n))
+			else if (!runtime && Sizes.TryGetValue(key, out int n))
 			{
 				IList list = t.IsArray ? Array.CreateInstance(e, n) : (IList)Activator.CreateInstance(t);
 				for (int i = 0; i < n; i++)
 				{
-					object v = Make(e, f.Name + " " + i, key, key + " " + i, at, nested);
+					object v = Make(e, f.Name + " " + i, key, key + " " + i, at, nested, prefix);
 					if (t.IsArray) list[i] = v; else list.Add(v);
 				}
 				f.SetValue(o, list);
@@ -176,21 +170,24 @@ public static class Assets
 	}
 
 	// The value of one field (or list entry): a blank asset, an object, a component on an object, or a group filled in turn.
-	static object Make(Type t, string name, string key, string akey, Transform at, bool nested)
+	static object Make(Type t, string name, string key, string akey, Transform at, bool nested, string prefix)
 	{
 		if (t == typeof(Sprite) || t == typeof(AudioClip) || t == typeof(Material))
-			return Blank(t, nested ? at.name + " " + name : name);
+			return Blank(t, prefix != null ? prefix + " " + name : name);
 		bool obj = t == typeof(GameObject), comp = typeof(Component).IsAssignableFrom(t);
 		bool group = !obj && !comp && t.IsClass && Serialized(t) && !typeof(Object).IsAssignableFrom(t) && t != typeof(string);
 		if (!obj && !comp && !group)
 			return null;
-		GameObject go = Obj(name, key, akey, at, nested);
 		if (group)
 		{
+			// A group of objects gets an object of its own; a group of art only names it.
 			object g = Activator.CreateInstance(t);
-			Fill(g, go.transform, true);
+			bool objects = t.GetFields().Any(f => !f.IsDefined(typeof(HideInInspector)) && ((f.FieldType.IsArray ? f.FieldType.GetElementType() : f.FieldType) == typeof(GameObject)
+				|| typeof(Component).IsAssignableFrom(f.FieldType)));
+			Fill(g, objects ? Obj(name, key, akey, at, nested).transform : at, true, name);
 			return g;
 		}
+		GameObject go = Obj(name, key, akey, at, nested);
 		if (obj) return go;
 		if (t == typeof(Transform)) return go.transform;
 		return go.GetComponent(t) ?? go.AddComponent(t);
@@ -305,7 +302,7 @@ public static class Assets
 	// The tip's coin button: its children are the coins it pays, one a tap (the tip's 10).
 	static GameObject CoinBtnPrefab()
 	{
-		GameObject b = New("Coin Btn", null, typeof(RectTransform), typeof(Image), typeof(Button));
+		GameObject b = New("Coin Btn", null, typeof(RectTransform), typeof(Button));
 		for (int i = 0; i < 10; i++)
 			New("coin " + i, b.transform, typeof(Image)).SetActive(false);
 		return b;
@@ -382,18 +379,19 @@ public static class Assets
 	static void MainCanvas()
 	{
 		Transform main = Find(root.transform, "MainCanvas").transform;
-		New("tapArea", main, typeof(Image));
+		New("tapArea", main);
 		// The menu slides between x 0 (open) and 550 (closed, as OnCancel leaves it); its buttons sit 400 right of it, off screen when closed.
 		GameObject menu = New("Menu", main, typeof(Menu)).At(550, 0);
-		New("stageLeftBtn", menu.transform, typeof(Image)).At(250, 400);
-		New("stageRightBtn", menu.transform, typeof(Image)).At(550, 400);
+		New("stageLeftBtn", menu.transform).At(250, 400);
+		New("stageRightBtn", menu.transform).At(550, 400);
 		New("stageNumberObj", menu.transform, typeof(Text)).At(400, 400);
 		GameObject options = New("optionPanel", menu.transform).At(200, 0);
 		for (int i = 0; i < 6; i++)
-			New("optionBtnList " + i, options.transform, typeof(Image)).At(400, 200 - 150 * i);
+			New("optionBtnList " + i, options.transform).At(400, 200 - 150 * i);
 		GameObject credits = New("creditsPanel", main, typeof(ScrollRect));
-		New("Content", New("Viewport", credits.transform).transform, typeof(Image), typeof(Text)).GetComponent<Text>().text = "Credits";
-		New("creditsCloseBtn", credits.transform, typeof(Image));
+		GameObject content = New("Content", New("Viewport", credits.transform).transform, typeof(Image)); // child 0 of child 0: Menu turns its raycasts
+		New("creditsText", content.transform, typeof(Text)).GetComponent<Text>().text = "Credits";
+		New("creditsCloseBtn", credits.transform);
 	}
 
 	// StoreCanvas: child 1 is the Panel (the Enter Button and the store itself), then the coin counter; three grids of three frames each.
@@ -418,7 +416,7 @@ public static class Assets
 			for (int i = 0; i < 3; i++)
 				Frame("Frame " + i, grid.transform).SetActive(i > 0); // frame 0 holds no item
 		}
-		New("exitBtn", panel.transform, typeof(Image));
+		New("exitBtn", panel.transform);
 		New("bottomBar", panel.transform).At(0, -700); // the buy and select buttons show at y -95 in it and hide at -545, below the screen
 		Frame("frameBoxDefaultObj", Find(root.transform, "Sets").transform);
 	}
@@ -426,8 +424,8 @@ public static class Assets
 	// A frame box: a Button, child 1 its price.
 	static GameObject Frame(string name, Transform parent)
 	{
-		GameObject f = New(name, parent, typeof(Image), typeof(Button));
-		New("frameImg", f.transform, typeof(Image));
+		GameObject f = New(name, parent, typeof(Button));
+		New("frameImg", f.transform);
 		New("priceText", f.transform, typeof(Text));
 		return f;
 	}
@@ -436,7 +434,7 @@ public static class Assets
 	{
 		GameObject dev = New("DevCanvas", root.transform, typeof(Canvas), typeof(global::DevCanvas));
 		foreach (string b in new[] { "devConsoleBtn", "devTestBtn", "devClearBtn" })
-			New(b, dev.transform, typeof(Image));
+			New(b, dev.transform);
 	}
 
 	// Ten knife sets of three colours under the player group; the chosen one is shown by GameView.Init.

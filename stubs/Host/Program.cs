@@ -39,7 +39,7 @@ public static class Player
 	{
 		pressed = null;
 		Bindings();
-		Assets.Boot();
+		ProjectAssets.Boot();
 		Engine.Run(2f);
 		for (int i = 0; i < 480 && Locked; i++)
 			Engine.Step();
