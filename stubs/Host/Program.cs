@@ -299,6 +299,8 @@ public static class Player
 			var m = b.GetType().GetMethod("OnApplicationQuit", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
 			if (m != null) Call(() => m.Invoke(b, null));
 		}
+		// An upload still on its way is let finish before the program ends.
+		TechMgr.AnalyticsServer.lastUpload.Wait(5000);
 	}
 	#endregion
 

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Text.Json.Nodes;
 
 namespace Game.Tests
 {
@@ -64,6 +65,25 @@ namespace Game.Tests
         }
 
         public Status Last => Answers[Answers.Count - 1];
+
+        /// <summary>The saved game as the game wrote it (GameDb.json), to read or to change before the next Play.</summary>
+        public JsonNode Save
+        {
+            get => JsonNode.Parse(File.ReadAllText(Path.Combine(DataDir, "GameDb.json")));
+            set => File.WriteAllText(Path.Combine(DataDir, "GameDb.json"), value.ToJsonString());
+        }
+
+        /// <summary>Starts from a saved game at this stage index with these coins (a first run writes the save).</summary>
+        public Player At(int stageOrder, int coins = 0)
+        {
+            if (!File.Exists(Path.Combine(DataDir, "GameDb.json"))) Play();
+            JsonNode save = Save;
+            save["nowStageOrder"] = stageOrder;
+            save["highestStageOrderStay"] = Math.Max(stageOrder, 1);
+            save["coinHoldCount"] = coins;
+            Save = save;
+            return this;
+        }
 
         public bool Printed(string text) => Lines.Any(l => l.Contains(text));
     }
