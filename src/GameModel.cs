@@ -1837,6 +1837,7 @@ public class GameModel : MonoBehaviour
         screenShot.ReadPixels(new Rect((heightWidthRatio - 1071f + 50f) / heightWidthRatio / 2 * Screen.width, Screen.height / 2272f * (1260 - height / 2), width * sizeFix, height * sizeFix), 0, 0);
         screenShot.Apply();
         byte[] bytes = screenShot.EncodeToPNG();
+        Destroy(screenShot);
         System.IO.File.WriteAllBytes(Application.persistentDataPath + "/Screenshot.png", bytes);
         yield return WaitFor.EndOfFrame;
 
@@ -2318,6 +2319,7 @@ public class GameModel : MonoBehaviour
         Scenes.ScreenLock(true);
         GameStatus.isRevive = true;
         StopCoroutine("ShowRevivePanel");
+        StopCoroutine("RevivePanel_EatFruitAnimation");
         LeanTween.cancel(view.revivePanel.clock);
         view.revivePanel.fruit.transform.SetParent(view.revivePanel.clock.transform);
         view.revivePanel.self.SetActive(false);

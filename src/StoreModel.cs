@@ -589,7 +589,7 @@ public class StoreModel : MonoBehaviour
 		LeanTween.value(obj.itemObj, value => { objRectTransform.offsetMin = new Vector2(value, objRectTransform.offsetMin.y); }, 300, minXTmp, 0.25f);
 		LeanTween.value(obj.itemObj, value => { objRectTransform.offsetMax = new Vector2(value, objRectTransform.offsetMax.y); }, -300, maxXTmp, 0.25f);
 		LeanTween.value(obj.itemObj, value => { objRectTransform.offsetMin = new Vector2(objRectTransform.offsetMin.x, value); }, 600, minYTmp, 0.25f);
-		LeanTween.value(obj.itemObj, value => { objRectTransform.offsetMax = new Vector2(objRectTransform.offsetMax.x, value); }, -400, maxYTmp, 0.25f);
+		LeanTween.value(obj.itemObj, value => { objRectTransform.offsetMax = new Vector2(objRectTransform.offsetMax.x, value); }, -510, maxYTmp, 0.25f);
 		StopCoroutine("LightRotate");
 		foreach (Transform t in View.newItemAnime.groupObj.transform)
 			if (t.gameObject != obj.itemObj)
@@ -597,9 +597,9 @@ public class StoreModel : MonoBehaviour
 		yield return new WaitForSeconds(0.5f);
 		Scenes.ScreenLock(false);
 		obj.itemObj.transform.SetParent(parentTmp);
-		// Sibling 0 keeps the item behind the select base and frame that SelectFrameSwitch
-		// arranged.
-		obj.itemObj.transform.SetSiblingIndex(0);
+		// Sibling 1 puts the item back over the select base that SelectFrameSwitch keeps at 0,
+		// and behind the frame.
+		obj.itemObj.transform.SetSiblingIndex(1);
 		View.newItemAnime.groupObj.SetActive(false);
 		SelectAnimation(obj.self.transform);
 		ShowSelectBtn();

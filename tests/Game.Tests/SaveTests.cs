@@ -14,7 +14,7 @@ namespace Game.Tests
     [Collection("InProcess")]
     public class SaveTests
     {
-        sealed class Game : IDisposable
+        internal sealed class Game : IDisposable
         {
             readonly StringWriter log = new StringWriter();
             readonly TextWriter oldOut = Console.Out;

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json.Nodes;
+using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
@@ -148,6 +149,22 @@ namespace Game.Tests
             JsonNode s = p.Save;
             Assert.Equal(2, (int)s["holdFruitCount"]);
             Assert.Single(s["itemAnalyticsList"].AsArray());
+        }
+    }
+
+    /// <summary>The store's cells as drawn, read in this process (see SaveTests).</summary>
+    [Collection("InProcess")]
+    public class StoreCellTests
+    {
+        [Fact]
+        public void NewItem_GoesBackOverTheSelectBase()
+        {
+            var p = new Player().At(1, 20);
+            using var game = new SaveTests.Game(p.DataDir);
+            game.Do("click tapPanel", "wait 4", "click Enter Button", "wait 2", "click Frame 7", "wait 0.5", "click BuyBtnGroupObj", "wait 5");
+            StoreView view = Object.FindObjectOfType<StoreView>();
+            Transform cell = view.fruitFrameList[7].self.transform;
+            Assert.Equal((view.selectBase, view.fruitFrameList[7].itemObj), (cell.GetChild(0).gameObject, cell.GetChild(1).gameObject));
         }
     }
 }
