@@ -2061,7 +2061,7 @@ public class GameModel : MonoBehaviour
     }
     /// <summary>
     /// Shows the revive offer and waits until the countdown ends. A rewarded video stops this
-    /// coroutine from VideoRewarded_Revie.
+    /// coroutine from VideoRewarded_Revive.
     /// </summary>
     private IEnumerator ShowRevivePanel()
     {
@@ -2303,7 +2303,7 @@ public class GameModel : MonoBehaviour
         switch (GameStatus.videoRewardType)
         {
             case "Revive":
-                StartCoroutine("VideoRewarded_Revie");
+                StartCoroutine("VideoRewarded_Revive");
                 break;
             case "Coin":
                 StartCoroutine("VideoRewarded_Coin");
@@ -2314,7 +2314,7 @@ public class GameModel : MonoBehaviour
     /// Restores the failed attempt with one knife: the poked count is stepped back by one and
     /// whichever touching knife was thrown later is removed.
     /// </summary>
-    private IEnumerator VideoRewarded_Revie()
+    private IEnumerator VideoRewarded_Revive()
     {
         Scenes.ScreenLock(true);
         GameStatus.isRevive = true;

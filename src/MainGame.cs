@@ -19,7 +19,7 @@ public class MainGame : MonoBehaviour
     private StageParameters stage { get { return OGTuner.stageParam[TechMgr.Datastore.GameDb.nowStageOrder]; } }
 
     /// <summary>
-    /// Called at the end of each stage build. The clocks start the way VideoRewarded_Revie
+    /// Called at the end of each stage build. The clocks start the way VideoRewarded_Revive
     /// restarts them: the speed clocks only show when the stage has no reverse clock.
     /// </summary>
     public void Init()
