@@ -197,7 +197,7 @@ public class GameModel : MonoBehaviour
             nowStageOrder = TechMgr.Datastore.GameDb.nowStageOrder;
         }
         InitCoinLeft();
-        view.closeObj.transform.localPosition = new Vector3(0, 300, 0);
+        view.closeObj.transform.localPosition = closeObjVector3;
         view.closeObj.transform.localScale = Vector3.zero;
         GameStatus.nowBgColorOrder = TechMgr.Datastore.GameDb.nowBgColorOrder;
         if (TechMgr.Datastore.GameDb.highestStageOrderStay >= 1)
@@ -1506,7 +1506,7 @@ public class GameModel : MonoBehaviour
             if (!isTextShowing)
             {
                 isTextShowing = true;
-                view.closeObj.transform.localPosition = new Vector3(0, 300, 0);
+                view.closeObj.transform.localPosition = closeObjVector3;
                 view.closeObj.transform.localScale = Vector3.zero;
             }
             else
@@ -1834,7 +1834,7 @@ public class GameModel : MonoBehaviour
         // ReadPixels needs the frame to be fully rendered, so the read waits for end of frame.
         yield return WaitFor.EndOfFrame;
         float heightWidthRatio = Screen.width * (2272f / Screen.height);
-        screenShot.ReadPixels(new Rect((heightWidthRatio - 1071f + 50f) / heightWidthRatio / 2 * Screen.width, Screen.height / 2272f * (1260 - height / 2), width * sizeFix, height * sizeFix), 0, 0);
+        screenShot.ReadPixels(new Rect((heightWidthRatio - 1071f + 50f) / heightWidthRatio / 2 * Screen.width, sizeFix * (1260 - height / 2), width * sizeFix, height * sizeFix), 0, 0);
         screenShot.Apply();
         byte[] bytes = screenShot.EncodeToPNG();
         Destroy(screenShot);

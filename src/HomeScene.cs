@@ -177,9 +177,9 @@ public class HomeScene : BaseScene
         if (canTap)
         {
             newPos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
-            // 57.29578 converts radians to degrees. The angle is taken around the world origin, so
+            // Rad2Deg converts radians to degrees. The angle is taken around the world origin, so
             // the fruit faces the pointer only while the fruit sits at the origin.
-            rotateValue = Mathf.Atan2(newPos.y, newPos.x) * 57.29578f;
+            rotateValue = Mathf.Atan2(newPos.y, newPos.x) * Mathf.Rad2Deg;
             melonChildTransform.rotation = Quaternion.Euler(0f, 0f, rotateValue);
         }
     }
