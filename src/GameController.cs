@@ -127,7 +127,6 @@ public class GameController : MonoBehaviour {
             coinObj.SetActive(true);
             // Children are taken in order: the reparented child leaves the button, so the next tap
             // animates the following child.
-            Transform tmpTran = transform.parent;
             coinObj.transform.SetParent(GameScene.view.tempGroup.transform);
 
             LeanTween.moveY(GameView.tipCoinBtnObj, GameView.tipCoinBtnObj.transform.position.y - 0.1f, 0.05f).setLoopPingPong(1);

@@ -285,7 +285,7 @@ public class GameModel : MonoBehaviour
     }
     public void SetKnifeShadow(GameObject knife)
     {
-        newShadow.Add(Instantiate(view.playerKnifeStaticShadow, view.playerKnifeStaticShadow.transform.parent) as GameObject);
+        newShadow.Add(Instantiate(view.playerKnifeStaticShadow, view.playerKnifeStaticShadow.transform.parent));
         newShadow[newShadow.Count - 1].transform.rotation = knife.transform.rotation;
         // The shadow is offset slightly down-right of the knife in world units.
         newShadow[newShadow.Count - 1].transform.position = new Vector3(knife.transform.position.x + 0.08f, knife.transform.position.y - 0.1f, 0);
@@ -375,7 +375,7 @@ public class GameModel : MonoBehaviour
     {
         for (int i = 0; i < max; i++)
         {
-            newKnife.Add(Instantiate(Resources.Load("Prefabs/Knife Static/Knife Static " + GameStatus.nowKnifeType.ToString("00") + GameStatus.nowKnifeColor.ToString()) as GameObject, targetGroup.self.transform) as GameObject);
+            newKnife.Add(Instantiate(Resources.Load("Prefabs/Knife Static/Knife Static " + GameStatus.nowKnifeType.ToString("00") + GameStatus.nowKnifeColor.ToString()) as GameObject, targetGroup.self.transform));
             if (OGTuner.stageParam[nowStageOrder].space > 0)
             {
                 // Integer division is used here. For example, with 18 slots knife 3 sits at 60
@@ -393,7 +393,7 @@ public class GameModel : MonoBehaviour
                 if (newCoinCounter < stageDataList[nowStageOrder].coinLeft)
                 {
                     newCoinCounter++;
-                    newCoin.Add(new Coin() { obj = Instantiate(Resources.Load("Prefabs/Coin") as GameObject, targetGroup.self.transform) as GameObject });
+                    newCoin.Add(new Coin() { obj = Instantiate(Resources.Load("Prefabs/Coin") as GameObject, targetGroup.self.transform) });
                     newCoin[newCoin.Count - 1]._transform = newCoin[newCoin.Count - 1].obj.transform;
                     // The coin offsets read the knife's position as instantiated, before it is
                     // moved onto the rim further down. Moving the knife first would shift every
@@ -601,13 +601,11 @@ public class GameModel : MonoBehaviour
         // these loops run.
         for (int i = 0; i < targetGroup.rotateTransform.childCount; i++)
         {
-            GameObject o = targetGroup.rotateTransform.GetChild(i).gameObject;
-            Destroy(o);
+            Destroy(targetGroup.rotateTransform.GetChild(i).gameObject);
         }
         for (int i = 0; i < view.effectTmp.transform.childCount; i++)
         {
-            GameObject o = view.effectTmp.transform.GetChild(i).gameObject;
-            Destroy(o);
+            Destroy(view.effectTmp.transform.GetChild(i).gameObject);
         }
         for (int i = 0; i < view.targetGroup.shadowImgGroup.transform.childCount; i++)
         {

@@ -46,7 +46,7 @@ public class GlobalParameters{
 			// each step truncating. With a total of 900 over 20 items this gives 900/20 = 45, then
 			// 45/3 = 15. A total item count of zero throws a divide-by-zero here, so the store
 			// model must count at least one item before this is read.
-			return (int)(GameScene.storeModel.totalItemPrice / GameScene.storeModel.totalItemCount/3);
+			return GameScene.storeModel.totalItemPrice / GameScene.storeModel.totalItemCount/3;
 		}
 	}
 

@@ -43,7 +43,7 @@ public class RemoteConfig
 
 	public bool InReview {
 		get {
-			return InReviewAppVersionsAndroid.Trim('{', '}').Split(',').Select(v => v.Trim()).Contains(OGKey.AndroidAppVersion.ToString()) || (AndroidInReview ? true : false);
+			return InReviewAppVersionsAndroid.Trim('{', '}').Split(',').Select(v => v.Trim()).Contains(OGKey.AndroidAppVersion) || AndroidInReview;
 		}
 	}
 	

@@ -466,8 +466,7 @@ public class StoreModel : MonoBehaviour
 		View.reminderItem.GetComponent<RectTransform>().offsetMax = new Vector2(0, 0);
 		View.reminderItem.transform.GetChild(1).GetComponent<Image>().material = GameScene.view.defaultMaterial;
 		LeanTween.cancel(View.reminderItem);
-		Quaternion q = View.reminderItem.transform.rotation;
-		LeanTween.rotateZ(View.reminderItem, q.z + 15, 0.5f).setEase(LeanTweenType.easeInOutSine).setLoopPingPong(-1);
+		LeanTween.rotateZ(View.reminderItem, View.reminderItem.transform.rotation.z + 15, 0.5f).setEase(LeanTweenType.easeInOutSine).setLoopPingPong(-1);
 		//bannel left move
 		LeanTween.moveLocalX(View.reminder.bannerObj, bannerObjX + 1000, 0.8f).setEase(LeanTweenType.easeOutSine);
 		View.reminder.itemBoxObj.transform.localPosition = itemBoxObjLPos;
@@ -563,8 +562,7 @@ public class StoreModel : MonoBehaviour
 		foreach (Transform t in View.newItemAnime.groupObj.transform)
 			t.gameObject.SetActive(true);
 		StartCoroutine("LightRotate", View.newItemAnime.lightObj.transform);
-		Transform objTransform = obj.itemObj.transform;
-		Transform parentTmp = objTransform.parent;
+		Transform parentTmp = obj.itemObj.transform.parent;
 		// The item is moved under the overlay and its offsets are saved, so it can be enlarged
 		// there and returned to its cell unchanged.
 		obj.itemObj.transform.SetParent(View.newItemAnime.groupObj.transform);

@@ -460,7 +460,7 @@ public class StoreView : MonoBehaviour
         // Scales the cell to screen aspect against a 1280x2272 layout; 316 is the cell size at
         // that resolution. At 1080x1920 the factor is (1080 / (1920 / 2272)) / 1280 ≈ 0.998, so
         // the cell is about 315.
-        float tmpMaxSize = (Screen.width / ((float)Screen.height / 2272f)) / 1280f;
+        float tmpMaxSize = (Screen.width / (Screen.height / 2272f)) / 1280f;
 
         tmpMaxSize = tmpMaxSize * 316;
         fruitPanel.GetComponent<GridLayoutGroup>().cellSize = new Vector2(tmpMaxSize, tmpMaxSize);
@@ -609,10 +609,7 @@ public class StoreView : MonoBehaviour
     /// </summary>
     private void SetFrame01(int i)
     {
-        // The index is copied into a local so the click handler keeps this frame's index.
-        int triggerInt = i;
-
-        nowPanelTransform.GetChild(i).GetComponent<Button>().onClick.AddListener(() => Ctrl.OnFrameDown(triggerInt));
+        nowPanelTransform.GetChild(i).GetComponent<Button>().onClick.AddListener(() => Ctrl.OnFrameDown(i));
 
         Model.nowFrameList[i].self = nowPanelTransform.GetChild(i).gameObject;
         Model.nowFrameList[i].sku = nowItemList[i].sku;
